@@ -875,6 +875,196 @@ namespace StyleWindow
 
 
 
+
+        /// <summary>
+        /// Steps the set point shown in T1S up by one, then reads it back through TK1Check.
+        /// </summary>
+        private void T1S_up_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+
+                T1S_up.IsEnabled = false;
+                T1S_down.IsEnabled = false;
+
+                int i = 0;
+                if (int.TryParse(T1S.Text.ToString(), out i))
+                {
+                    RES.Text = ProcCMD("T1S=" + (i + 1).ToString());
+                }
+                else
+                {
+                    MessageBox.Show("Setting out of range.");
+                }
+
+                TK1Check();
+                T1S_up.IsEnabled = true;
+                T1S_down.IsEnabled = true;
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                MessageBox.Show("Error while sending/receiving command (T1S).");
+            }
+        }
+
+        /// <summary>
+        /// Steps the set point shown in T1S down by one, then reads it back through TK1Check.
+        /// </summary>
+        private void T1S_down_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+
+                T1S_up.IsEnabled = false;
+                T1S_down.IsEnabled = false;
+
+                int i = 0;
+                if (int.TryParse(T1S.Text.ToString(), out i))
+                {
+                    RES.Text = ProcCMD("T1S=" + (i - 1).ToString());
+                }
+                else
+                {
+                    MessageBox.Show("Setting out of range.");
+                }
+
+                TK1Check();
+                T1S_up.IsEnabled = true;
+                T1S_down.IsEnabled = true;
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                MessageBox.Show("Error while sending/receiving command (T1S).");
+            }
+        }
+
+        /// <summary>
+        /// Steps the set point shown in T2S up by one, then reads it back through TK2Check.
+        /// </summary>
+        private void T2S_up_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+
+                T2S_up.IsEnabled = false;
+                T2S_down.IsEnabled = false;
+
+                int i = 0;
+                if (int.TryParse(T2S.Text.ToString(), out i))
+                {
+                    RES.Text = ProcCMD("T2S=" + (i + 1).ToString());
+                }
+                else
+                {
+                    MessageBox.Show("Setting out of range.");
+                }
+
+                TK2Check();
+                T2S_up.IsEnabled = true;
+                T2S_down.IsEnabled = true;
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                MessageBox.Show("Error while sending/receiving command (T2S).");
+            }
+        }
+
+        /// <summary>
+        /// Steps the set point shown in T2S down by one, then reads it back through TK2Check.
+        /// </summary>
+        private void T2S_down_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+
+                T2S_up.IsEnabled = false;
+                T2S_down.IsEnabled = false;
+
+                int i = 0;
+                if (int.TryParse(T2S.Text.ToString(), out i))
+                {
+                    RES.Text = ProcCMD("T2S=" + (i - 1).ToString());
+                }
+                else
+                {
+                    MessageBox.Show("Setting out of range.");
+                }
+
+                TK2Check();
+                T2S_up.IsEnabled = true;
+                T2S_down.IsEnabled = true;
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                MessageBox.Show("Error while sending/receiving command (T2S).");
+            }
+        }
+
+        /// <summary>
+        /// Moving the slider sets the whole number, 0 to 255, that DKA_load sends.
+        /// </summary>
+        private void dka_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            DKA.Text = ((int)dka.Value).ToString();
+        }
+
+        /// <summary>
+        /// Moving the slider sets the whole number, 0 to 255, that DKB_load sends.
+        /// </summary>
+        private void dkb_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            DKB.Text = ((int)dkb.Value).ToString();
+        }
+
+        /// <summary>
+        /// Moving the slider sets the whole number, 0 to 255, that DKC_load sends.
+        /// </summary>
+        private void dkc_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            DKC.Text = ((int)dkc.Value).ToString();
+        }
+
+        /// <summary>
+        /// Moving the slider sets the whole number, 0 to 255, that DKD_load sends.
+        /// </summary>
+        private void dkd_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            DKD.Text = ((int)dkd.Value).ToString();
+        }
+
+        /// <summary>
+        /// Moving the slider sets the whole number, 0 to 255, that DKE_load sends.
+        /// </summary>
+        private void dke_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            DKE.Text = ((int)dke.Value).ToString();
+        }
+
+        /// <summary>
+        /// Moving the slider sets the whole number, 0 to 255, that DKF_load sends.
+        /// </summary>
+        private void dkf_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            DKF.Text = ((int)dkf.Value).ToString();
+        }
+
+
         private void PRF_to_LUT_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
@@ -1047,6 +1237,78 @@ namespace StyleWindow
         }
 
         /// <summary>
+        /// Same rule as the rate list, for the operating mode.
+        /// </summary>
+        private void operating_mode_DropDownClosed(object sender, EventArgs e)
+        {
+            if (operating_mode_handle)
+            {
+                operating_mode_Handle();
+            }
+
+            operating_mode_handle = true;
+        }
+
+        /// <summary>
+        /// Sends the chosen mode as WOD= its index. Nothing is sent while no mode is selected.
+        /// </summary>
+        private void operating_mode_Handle()
+        {
+            try
+            {
+                timer.Stop();
+
+                if (operating_mode.SelectedIndex != -1)
+                {
+                    RES.Text = ProcCMD("WOD=" + operating_mode.SelectedIndex.ToString());
+                }
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Fail to issue command WOD while selecting operating mode.");
+            }
+        }
+
+        /// <summary>
+        /// Same rule as the rate list, for the indexing mode.
+        /// </summary>
+        private void Indexing_Mode_CB_DropDownClosed(object sender, EventArgs e)
+        {
+            if (Indexing_Mode_CB_handle)
+            {
+                Indexing_Mode_CB_Handle();
+            }
+
+            Indexing_Mode_CB_handle = true;
+        }
+
+        /// <summary>
+        /// Sends the chosen indexing mode as ADX= its index: 0 Manual, 1 Auto.
+        /// </summary>
+        private void Indexing_Mode_CB_Handle()
+        {
+            try
+            {
+                timer.Stop();
+
+                if (Indexing_Mode_CB.SelectedIndex != -1)
+                {
+                    RES.Text = ProcCMD("ADX=" + Indexing_Mode_CB.SelectedIndex.ToString());
+                }
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Fail to issue command ADX while selecting indexing mode.");
+            }
+        }
+
+        /// <summary>
         /// Same rule as the rate list: a cleared Sel_PSN_CB_handle skips one closing and is then
         /// set again.
         /// </summary>
@@ -1106,6 +1368,10 @@ namespace StyleWindow
 
                     update_Act_Values();
                     ReadLUT();
+
+                    // Timer_Tick is the second half of the choice: PSN=, the Act and Set values,
+                    // and the table unlocked, or the 'Selection failed' message on BUSY.
+                    Timer_Tick(this, EventArgs.Empty);
                 }
 
                 timer.Interval = 1000;

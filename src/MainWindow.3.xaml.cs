@@ -646,6 +646,69 @@ namespace StyleWindow
         }
 
 
+        /// <summary>
+        /// The Operator's command line, enabled by the Cmd_Enabled setting and LSQW. The blocklist
+        /// belongs to the LUT page's CMD_2 alone.
+        /// </summary>
+        private void CMD_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == System.Windows.Input.Key.Return)
+            {
+                try
+                {
+                    timer.Stop();
+                    RES.Text = ProcCMD(CMD.Text.ToString());
+                    CMD.SelectAll();
+                    timer.Interval = 1000;
+                    timer.Start();
+                }
+                catch (Exception)
+                {
+                    System.Windows.MessageBox.Show("Error while sending/receiving command (CMD).");
+                }
+            }
+        }
+
+        /// <summary>
+        /// LSQW mirrors the Cmd_Enabled setting: its click enables or disables CMD and RES to
+        /// match it.
+        /// </summary>
+        private void LSQW_Click(object sender, RoutedEventArgs e)
+        {
+            if (LSQW.IsChecked == true)
+            {
+                CMD.IsEnabled = true;
+                RES.IsEnabled = true;
+            }
+            else
+            {
+                CMD.IsEnabled = false;
+                RES.IsEnabled = false;
+            }
+        }
+
+        private void REP_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                if (REP.IsChecked == true)
+                {
+                    RES.Text = ProcCMD("REP=1");
+                }
+                else
+                {
+                    RES.Text = ProcCMD("REP=0");
+                }
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch (Exception)
+            {
+                System.Windows.MessageBox.Show("Error while sending/receiving command (REP).");
+            }
+        }
+
         private void CMD_2_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             if (e.Key == System.Windows.Input.Key.Return)
@@ -883,6 +946,35 @@ namespace StyleWindow
             }
         }
 
+        /// <summary>
+        /// Writes every full_cmd_list query to a new file in the working directory: the time on the
+        /// first line, then one NAME=reply line per entry, the form Load_txt_report reads back.
+        /// </summary>
+        private void Report_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                string filename = DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fff") + "_report.txt";
+                using (StreamWriter sw = new StreamWriter(filename, true))
+                {
+                    sw.Write(DateTime.Now.ToString() + "\r\n");
+                    for (int i = 0; i < full_cmd_list.Length; i++)
+                    {
+                        stemp = ProcCMD(full_cmd_list[i]);
+                        sw.Write(full_cmd_list[i].Substring(1, 3) + "=" + stemp + "\r\n");
+                    }
+                }
+                System.Windows.MessageBox.Show("A report has been created: " + filename, "Report", finished_MessageBox, finished_icnMessageBox);
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show("Unable to create the report: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+        }
+
         private void Browse_parameters_txt_report_Click(object sender, RoutedEventArgs e)
         {
             try
@@ -980,6 +1072,20 @@ namespace StyleWindow
             {
                 System.Windows.MessageBox.Show("Unable to load txt file: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
+        }
+
+        /// <summary>
+        /// Sends one report line as a command. False when the device refuses it, so the caller
+        /// can retry the line under its other name.
+        /// </summary>
+        private bool LoadCMD(string cmd)
+        {
+            stemp = ProcCMD(cmd);
+            if (isError(stemp))
+            {
+                return false;
+            }
+            return true;
         }
     }
 }

@@ -1,5 +1,4 @@
 using StyleWindow.Properties;
-using StyleWindow.Util;
 using System;
 using System.Net.Sockets;
 using System.Windows;
@@ -199,6 +198,37 @@ namespace StyleWindow
                     System.Windows.MessageBox.Show("Invalid password.");
                 }
             }
+        }
+
+        /// <summary>
+        /// Changes the Advanced tab's password, the one Advanced_pw_KeyDown compares with the
+        /// Password box, and saves it as the Password setting.
+        /// </summary>
+        private void Change_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (string.Equals(Current_pw.Text, Password.Text.ToString()) && !string.IsNullOrEmpty(New_pw.Text))
+                {
+                    Password.Text = New_pw.Text;
+                    Settings.Default.Password = New_pw.Text;
+                    Settings.Default.Save();
+                    System.Windows.MessageBox.Show("Password changed.");
+                }
+                else
+                {
+                    System.Windows.MessageBox.Show("Invalid password.");
+                }
+            }
+            catch (Exception)
+            {
+                System.Windows.MessageBox.Show("Unable to save setting.");
+            }
+        }
+
+        private void Show_Click(object sender, RoutedEventArgs e)
+        {
+            Current_pw.Text = Password.Text;
         }
 
         private void Maintenance_pw_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)

@@ -121,6 +121,8 @@ namespace StyleWindow
             MCS = DigitBox(MCS_KeyDown);
             PSN = DigitBox(PSN_KeyDown);
             operating_mode = ClosingCombo(operating_mode_DropDownClosed);
+            operating_mode.Items.Add("mode 0");
+            operating_mode.Items.Add("mode 1");
             ADC_on = ClickRadio(ADC_on_Click);
             ADC_off = ClickRadio(ADC_off_Click);
             Alignment_on = ClickRadio(Alignment_on_Click);
@@ -165,8 +167,9 @@ namespace StyleWindow
             LSQW = ClickCheck(LSQW_Click);
             REP = ClickCheck(REP_Click);
             IsToMainboard = new CheckBox();
-            slValue = new Slider();
+            slValue = ChangingSlider(update_speed, 10, slValue_ValueChanged);
             interval = DigitBox();
+            interval.Text = update_speed.ToString();
             TK1 = new TextBox();
             T1S = new TextBox();
             T1S_up = ClickButton(T1S_up_Click);
@@ -176,6 +179,8 @@ namespace StyleWindow
             T2S_up = ClickButton(T2S_up_Click);
             T2S_down = ClickButton(T2S_down_Click);
             Indexing_Mode_CB = ClosingCombo(Indexing_Mode_CB_DropDownClosed);
+            Indexing_Mode_CB.Items.Add("Manual");
+            Indexing_Mode_CB.Items.Add("Auto");
             IDX = ClickButton(IDX_Click);
             TEV = new TextBox();
             TLA = new TextBox();
@@ -241,27 +246,27 @@ namespace StyleWindow
 
             DKA = DigitBox();
             DKA_2 = DigitBox();
-            dka = new Slider();
+            dka = ChangingSlider(0, 255, dka_ValueChanged);
             DKA_load = ClickButton(DKA_load_Click);
             DKB = DigitBox();
             DKB_2 = DigitBox();
-            dkb = new Slider();
+            dkb = ChangingSlider(0, 255, dkb_ValueChanged);
             DKB_load = ClickButton(DKB_load_Click);
             DKC = DigitBox();
             DKC_2 = DigitBox();
-            dkc = new Slider();
+            dkc = ChangingSlider(0, 255, dkc_ValueChanged);
             DKC_load = ClickButton(DKC_load_Click);
             DKD = DigitBox();
             DKD_2 = DigitBox();
-            dkd = new Slider();
+            dkd = ChangingSlider(0, 255, dkd_ValueChanged);
             DKD_load = ClickButton(DKD_load_Click);
             DKE = DigitBox();
             DKE_2 = DigitBox();
-            dke = new Slider();
+            dke = ChangingSlider(0, 255, dke_ValueChanged);
             DKE_load = ClickButton(DKE_load_Click);
             DKF = DigitBox();
             DKF_2 = DigitBox();
-            dkf = new Slider();
+            dkf = ChangingSlider(0, 255, dkf_ValueChanged);
             DKF_load = ClickButton(DKF_load_Click);
 
             Pulse_Shaping.Content = Panel(DPK_Load,
@@ -307,6 +312,12 @@ namespace StyleWindow
             UpdateList = ClickButton(UpdateList_Click);
             EST_PRF = DigitBox();
             EST_PSN_CB = new ComboBox();
+            // The ten positions, shown as 1 to 10: index i is position i + 1.
+            for (int i = 1; i <= 10; i++)
+            {
+                Sel_PSN_CB.Items.Add(i.ToString());
+                EST_PSN_CB.Items.Add(i.ToString());
+            }
             Get_EST = ClickButton(Get_EST_Click);
             EST_ID1 = new TextBox();
             EST_ID2 = new TextBox();
@@ -536,6 +547,20 @@ namespace StyleWindow
             ComboBox combo = new ComboBox();
             combo.DropDownClosed += dropDownClosed;
             return combo;
+        }
+
+        /// <summary>
+        /// Snapping to the default tick frequency of 1 keeps the value whole. The bounds are set
+        /// before the handler is attached, so their coercion of the value does not reach it.
+        /// </summary>
+        static Slider ChangingSlider(double minimum, double maximum, RoutedPropertyChangedEventHandler<double> valueChanged)
+        {
+            Slider slider = new Slider();
+            slider.Minimum = minimum;
+            slider.Maximum = maximum;
+            slider.IsSnapToTickEnabled = true;
+            slider.ValueChanged += valueChanged;
+            return slider;
         }
 
         /// <summary>

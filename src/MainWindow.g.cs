@@ -16,7 +16,7 @@ namespace StyleWindow {
     /// <summary>
     /// MainWindow
     /// </summary>
-    public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector {
+    public partial class MainWindow : System.Windows.Window {
         
         
         private void IDX_Click(object sender, System.Windows.RoutedEventArgs e) {
@@ -308,6 +308,15 @@ namespace StyleWindow {
             }
         }
 
+        /// <summary>
+        /// A log line's text after ">>" is Base64; it is returned decoded as UTF-8 text.
+        /// </summary>
+        private string DecryptBase64(string s) {
+            
+            
+            return System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(s));
+        }
+        
         private void DKA_load_Click(object sender, System.Windows.RoutedEventArgs e) {
             
             

@@ -152,8 +152,8 @@ namespace StyleWindow
 
                     case operating_state:
 
-                        // interval.Text is in seconds. Empty text makes int.Parse throw, and the
-                        // outer catch then stops the timer.
+                        // interval.Text is in whole seconds: it starts at update_speed and slValue
+                        // sets it.
                         timer.Interval = (int)(1000 * int.Parse(interval.Text));
                         normal_msg = "";
                         
@@ -415,6 +415,16 @@ namespace StyleWindow
 
 
         /// <summary>
+        /// The slider snaps to whole seconds from update_speed up, so the polling state always
+        /// reads a number of at least one second.
+        /// </summary>
+        private void slValue_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            interval.Text = ((int)slValue.Value).ToString();
+        }
+
+
+        /// <summary>
         /// 9600 baud, 8 data bits, no parity, one stop bit, no handshake. On an open failure only
         /// the Display reports it, and the closed port then makes every ProcCMD return PRCERR.
         /// </summary>
@@ -471,6 +481,73 @@ namespace StyleWindow
                     System.Windows.MessageBox.Show("Open serial port for UPG fail! Invalid Port.");
                 }
 
+            }
+        }
+
+
+        private void Searchbtn_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                CB.Items.Clear();
+                foreach (string port in SerialPort.GetPortNames())
+                {
+                    CB.Items.Add(port);
+                }
+                if (CB.Items.Count > 0)
+                {
+                    CB.SelectedIndex = 0;
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Unable to search serial ports.");
+            }
+        }
+
+        /// <summary>
+        /// Connects to the port chosen in CB and lets timer_Tick start with the handshake, or, when
+        /// connected, stops polling and closes the port. isOpen holds which.
+        /// </summary>
+        private void Open_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+
+                if (isOpen == 0)
+                {
+                    if (CB.SelectedItem == null)
+                    {
+                        System.Windows.MessageBox.Show("Please select a COM port.");
+                        return;
+                    }
+
+                    openPort(CB.SelectedItem.ToString());
+                    if (_serialPort.IsOpen)
+                    {
+                        isOpen = 1;
+                        is_com_err_msg_dipslay = false;
+                        status = initial_state;
+                        Indicator_name.Content = "Connected: " + CB.SelectedItem.ToString();
+                        Indicator_pic.Background = Brushes.LightGreen;
+
+                        timer.Interval = 1000;
+                        timer.Start();
+                    }
+                }
+                else
+                {
+                    _serialPort.Close();
+                    isOpen = 0;
+                    Disable_all();
+                    Indicator_name.Content = "Disconnected";
+                    Indicator_pic.Background = Brushes.Red;
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Error while opening or closing the serial port.");
             }
         }
 
@@ -592,6 +669,58 @@ namespace StyleWindow
         }
 
         /// <summary>
+        /// Locks the Operator's device controls. Reset, CMD and RES are left to AlarmCheck and the
+        /// Cmd_Enabled setting.
+        /// </summary>
+        private void Disable_all()
+        {
+            ADC_on.IsEnabled = false;
+            ADC_off.IsEnabled = false;
+            Alignment_on.IsEnabled = false;
+            Alignment_off.IsEnabled = false;
+            SHT_on.IsEnabled = false;
+            SHT_off.IsEnabled = false;
+            Sleep_on.IsEnabled = false;
+            Sleep_off.IsEnabled = false;
+            PRF.IsEnabled = false;
+            MCS.IsEnabled = false;
+            PSN.IsEnabled = false;
+            operating_mode.IsEnabled = false;
+        }
+
+        /// <summary>
+        /// Alignment, shutter and sleep are not unlocked here: ADCCheck and the warm-up state own
+        /// them.
+        /// </summary>
+        private void Enable_all()
+        {
+            ADC_on.IsEnabled = true;
+            ADC_off.IsEnabled = true;
+            PRF.IsEnabled = true;
+            MCS.IsEnabled = true;
+            PSN.IsEnabled = true;
+            operating_mode.IsEnabled = true;
+        }
+
+        /// <summary>
+        /// Enabled only in the alarm lock. The next AlarmCheck that reads 0 unlocks the panel.
+        /// </summary>
+        private void Reset_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                RES.Text = ProcCMD("RST=1");
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command RST=1.");
+            }
+        }
+
+        /// <summary>
         /// Rejects typed input that contains a non-digit. An empty box still reaches int.Parse.
         /// </summary>
         private void NumberValidationTextBox(object sender, System.Windows.Input.TextCompositionEventArgs e)
@@ -659,6 +788,63 @@ namespace StyleWindow
         }
 
 
+        /// <summary>
+        /// Laser on. ADC=1 is sent only while ADCCheck reports the laser off; an accepted reply
+        /// starts the warm-up countdown of state 2.
+        /// </summary>
+        private void ADC_on_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+
+                if (ADC_ON_flag != 1)
+                {
+                    stemp = ProcCMD("ADC=1");
+                    RES.Text = stemp;
+                    if (stemp != "BUSY" && !isError(stemp))
+                    {
+                        Disable_all();
+                        warmup_count = warmup_t;
+                        status = 2;
+                    }
+                }
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ADC=1.");
+            }
+        }
+
+        /// <summary>
+        /// Laser off. State 3 writes ADC=0 itself on its first tick and counts the 60 s down.
+        /// </summary>
+        private void ADC_off_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+
+                if (ADC_ON_flag == 1)
+                {
+                    Disable_all();
+                    shutdown_cnt = 1;
+                    status = 3;
+                }
+
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ADC=0.");
+            }
+        }
+
+
         private void SHTCheck()
         {
             try
@@ -700,6 +886,37 @@ namespace StyleWindow
         }
 
 
+        private void SHT_on_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                RES.Text = ProcCMD("SHT=1");
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command SHT=1.");
+            }
+        }
+
+        private void SHT_off_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                RES.Text = ProcCMD("SHT=0");
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command SHT=0.");
+            }
+        }
+
+
         private void SLPCheck()
         {
             try
@@ -728,6 +945,44 @@ namespace StyleWindow
         }
 
 
+        /// <summary>
+        /// State 4 polls ?SLP until it is no longer BUSY, then enables the panel again.
+        /// </summary>
+        private void Sleep_on_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                RES.Text = ProcCMD("SLP=1");
+                Disable_all();
+                status = 4;
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command SLP=1.");
+            }
+        }
+
+        private void Sleep_off_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                RES.Text = ProcCMD("SLP=0");
+                Disable_all();
+                status = 4;
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command SLP=0.");
+            }
+        }
+
+
         private void ALICheck()
         {
             try
@@ -752,6 +1007,48 @@ namespace StyleWindow
             catch
             {
                 System.Windows.MessageBox.Show("Communication error while processing command ?ALI.");
+            }
+        }
+
+
+        private void Alignment_on_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                RES.Text = ProcCMD("ALI=1");
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ALI=1.");
+            }
+        }
+
+        /// <summary>
+        /// Leaving alignment gives full output, so the warning comes first. Cancel returns to align
+        /// mode and sends nothing.
+        /// </summary>
+        private void Alignment_off_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                timer.Stop();
+                if (System.Windows.MessageBox.Show(sMessageBoxText, sCaption, btnMessageBox, icnMessageBox) == MessageBoxResult.OK)
+                {
+                    RES.Text = ProcCMD("ALI=0");
+                }
+                else
+                {
+                    Alignment_on.IsChecked = true;
+                }
+                timer.Interval = 1000;
+                timer.Start();
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ALI=0.");
             }
         }
 
@@ -787,6 +1084,44 @@ namespace StyleWindow
         }
         
 
+        /// <summary>
+        /// Enter sends the typed rate. A rate below the present one (?CPF) is sent only after the
+        /// low-frequency warning is accepted; Cancel keeps the present rate.
+        /// </summary>
+        private void PRF_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == Key.Return)
+            {
+                try
+                {
+                    timer.Stop();
+
+                    int i = 0;
+                    if (int.TryParse(PRF.Text.ToString(), out i))
+                    {
+                        int present = 0;
+                        int.TryParse(ProcCMD("?CPF"), out present);
+                        if (i >= present || System.Windows.MessageBox.Show(sMessageBoxText1, sCaption, btnMessageBox, icnMessageBox) == MessageBoxResult.OK)
+                        {
+                            RES.Text = ProcCMD("PRF=" + i.ToString());
+                        }
+                    }
+                    else
+                    {
+                        System.Windows.MessageBox.Show("Please enter a PRF value");
+                    }
+
+                    timer.Interval = 1000;
+                    timer.Start();
+                }
+                catch
+                {
+                    System.Windows.MessageBox.Show("Communication error while processing command PRF.");
+                }
+            }
+        }
+
+
         private void MCSCheck()
         {
             try
@@ -817,6 +1152,25 @@ namespace StyleWindow
             }
         }
         
+
+        private void MCS_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == Key.Return)
+            {
+                try
+                {
+                    timer.Stop();
+                    RES.Text = ProcCMD("MCS=" + MCS.Text.ToString());
+                    timer.Interval = 1000;
+                    timer.Start();
+                }
+                catch
+                {
+                    System.Windows.MessageBox.Show("Communication error while processing command MCS.");
+                }
+            }
+        }
+
 
         private void PSNCheck()
         {
@@ -849,6 +1203,39 @@ namespace StyleWindow
         }
 
 
+        private void PSN_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == Key.Return)
+            {
+                try
+                {
+                    timer.Stop();
+
+                    if (int.TryParse(PSN.Text.ToString(), out psn_num))
+                    {
+                        stemp = ProcCMD("PSN=" + psn_num.ToString());
+                        if (stemp == "BUSY")
+                        {
+                            System.Windows.MessageBox.Show("System is busy.");
+                        }
+                        RES.Text = stemp;
+                    }
+                    else
+                    {
+                        System.Windows.MessageBox.Show("Setting out of range.");
+                    }
+
+                    timer.Interval = 1000;
+                    timer.Start();
+                }
+                catch
+                {
+                    System.Windows.MessageBox.Show("Communication error while processing command PSN.");
+                }
+            }
+        }
+
+
         private void SMRCheck()
         {
             try
@@ -869,6 +1256,42 @@ namespace StyleWindow
             catch
             {
                 System.Windows.MessageBox.Show("Communication error while processing command ?SMR.");
+            }
+        }
+
+
+        /// <summary>
+        /// ?GTR and ?EOL share one Display line, each under its name.
+        /// </summary>
+        private void GTR_EOL_Check()
+        {
+            try
+            {
+                string s = "";
+                stemp = ProcCMD("?GTR");
+                if (isError(stemp))
+                {
+                    s = "GTR: ERROR";
+                }
+                else
+                {
+                    s = "GTR: " + stemp;
+                }
+
+                stemp = ProcCMD("?EOL");
+                if (isError(stemp))
+                {
+                    s = s + "          EOL: ERROR";
+                }
+                else
+                {
+                    s = s + "          EOL: " + stemp;
+                }
+                gtr_eol_msg = s;
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?GTR/?EOL.");
             }
         }
 
@@ -911,6 +1334,334 @@ namespace StyleWindow
                 System.Windows.MessageBox.Show("Communication error while processing command ?TEV.");
             }
 
+        }
+
+
+        private void TLACheck()
+        {
+
+            try
+            {
+                if (TLA_cb.IsChecked == true)
+                {
+                    stemp = ProcCMD("?TLA");
+                    if (isError(stemp))
+                    {
+                        TLA.Text = "ERROR";
+                    }
+                    else
+                    {
+                        int tv = 0;
+                        if (int.TryParse(stemp.Substring(3, 3), out tv))
+                        {
+                            TLA.Text = stemp.Substring(3, 2) + "." + stemp.Substring(5, 1);
+                        }
+                        else
+                        {
+                            TLA.Text = "ERROR";
+                        }
+
+                    }
+                }
+                else
+                {
+                    TLA.Clear();
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?TLA.");
+            }
+
+        }
+
+
+        private void TD1Check()
+        {
+
+            try
+            {
+                if (TD1_cb.IsChecked == true)
+                {
+                    stemp = ProcCMD("?TD1");
+                    if (isError(stemp))
+                    {
+                        TD1.Text = "ERROR";
+                    }
+                    else
+                    {
+                        int tv = 0;
+                        if (int.TryParse(stemp.Substring(3, 3), out tv))
+                        {
+                            TD1.Text = stemp.Substring(3, 2) + "." + stemp.Substring(5, 1);
+                        }
+                        else
+                        {
+                            TD1.Text = "ERROR";
+                        }
+
+                    }
+                }
+                else
+                {
+                    TD1.Clear();
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?TD1.");
+            }
+
+        }
+
+
+        private void TD2Check()
+        {
+
+            try
+            {
+                if (TD2_cb.IsChecked == true)
+                {
+                    stemp = ProcCMD("?TD2");
+                    if (isError(stemp))
+                    {
+                        TD2.Text = "ERROR";
+                    }
+                    else
+                    {
+                        int tv = 0;
+                        if (int.TryParse(stemp.Substring(3, 3), out tv))
+                        {
+                            TD2.Text = stemp.Substring(3, 2) + "." + stemp.Substring(5, 1);
+                        }
+                        else
+                        {
+                            TD2.Text = "ERROR";
+                        }
+
+                    }
+                }
+                else
+                {
+                    TD2.Clear();
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?TD2.");
+            }
+
+        }
+
+
+        private void TD3Check()
+        {
+
+            try
+            {
+                if (TD3_cb.IsChecked == true)
+                {
+                    stemp = ProcCMD("?TD3");
+                    if (isError(stemp))
+                    {
+                        TD3.Text = "ERROR";
+                    }
+                    else
+                    {
+                        int tv = 0;
+                        if (int.TryParse(stemp.Substring(3, 3), out tv))
+                        {
+                            TD3.Text = stemp.Substring(3, 2) + "." + stemp.Substring(5, 1);
+                        }
+                        else
+                        {
+                            TD3.Text = "ERROR";
+                        }
+
+                    }
+                }
+                else
+                {
+                    TD3.Clear();
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?TD3.");
+            }
+
+        }
+
+
+        private void TD4Check()
+        {
+
+            try
+            {
+                if (TD4_cb.IsChecked == true)
+                {
+                    stemp = ProcCMD("?TD4");
+                    if (isError(stemp))
+                    {
+                        TD4.Text = "ERROR";
+                    }
+                    else
+                    {
+                        int tv = 0;
+                        if (int.TryParse(stemp.Substring(3, 3), out tv))
+                        {
+                            TD4.Text = stemp.Substring(3, 2) + "." + stemp.Substring(5, 1);
+                        }
+                        else
+                        {
+                            TD4.Text = "ERROR";
+                        }
+
+                    }
+                }
+                else
+                {
+                    TD4.Clear();
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?TD4.");
+            }
+
+        }
+
+
+        private void TK1Check()
+        {
+
+            try
+            {
+                if (TK1_cb.IsChecked == true)
+                {
+                    stemp = ProcCMD("?TK1");
+                    if (isError(stemp))
+                    {
+                        TK1.Text = "ERROR";
+                    }
+                    else
+                    {
+                        int tv = 0;
+                        if (int.TryParse(stemp.Substring(3, 3), out tv))
+                        {
+                            TK1.Text = stemp.Substring(3, 2) + "." + stemp.Substring(5, 1);
+                        }
+                        else
+                        {
+                            TK1.Text = "ERROR";
+                        }
+
+                    }
+
+                    // The set point is shown as the digits replied, so the step buttons can
+                    // step it.
+                    T1S.Text = ProcCMD("?T1S");
+                }
+                else
+                {
+                    TK1.Clear();
+                    T1S.Clear();
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?TK1.");
+            }
+
+        }
+
+
+        private void TK2Check()
+        {
+
+            try
+            {
+                if (TK2_cb.IsChecked == true)
+                {
+                    stemp = ProcCMD("?TK2");
+                    if (isError(stemp))
+                    {
+                        TK2.Text = "ERROR";
+                    }
+                    else
+                    {
+                        int tv = 0;
+                        if (int.TryParse(stemp.Substring(3, 3), out tv))
+                        {
+                            TK2.Text = stemp.Substring(3, 2) + "." + stemp.Substring(5, 1);
+                        }
+                        else
+                        {
+                            TK2.Text = "ERROR";
+                        }
+
+                    }
+
+                    T2S.Text = ProcCMD("?T2S");
+                }
+                else
+                {
+                    TK2.Clear();
+                    T2S.Clear();
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?TK2.");
+            }
+
+        }
+
+
+        /// <summary>
+        /// The Engineer's monitor boxes: the actual currents ?IS1 to ?IS4 and the feedbacks ?DI1 to
+        /// ?DI4, as replied.
+        /// </summary>
+        private void AdditionalCheck()
+        {
+            try
+            {
+                Mon1.Text = ProcCMD("?IS1");
+                Mon2.Text = ProcCMD("?IS2");
+                Mon3.Text = ProcCMD("?IS3");
+                Mon4.Text = ProcCMD("?IS4");
+
+                FB1.Text = ProcCMD("?DI1");
+                FB2.Text = ProcCMD("?DI2");
+                FB3.Text = ProcCMD("?DI3");
+                FB4.Text = ProcCMD("?DI4");
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?IS1 to ?DI4.");
+            }
+        }
+
+
+        /// <summary>
+        /// Keeps the indexing mode combo on the device's ?ADX. Setting the selection from code does
+        /// not raise DropDownClosed, and the combo is left alone while the user has it open.
+        /// </summary>
+        private void IndexingCheck()
+        {
+            try
+            {
+                stemp = ProcCMD("?ADX");
+                int i = 0;
+                if (!Indexing_Mode_CB.IsDropDownOpen && int.TryParse(stemp, out i))
+                {
+                    Indexing_Mode_CB.SelectedIndex = i;
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("Communication error while processing command ?ADX.");
+            }
         }
     }
 }

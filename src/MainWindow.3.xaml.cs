@@ -593,11 +593,13 @@ namespace StyleWindow
             {
                 timer.Stop();
                 // MCH=1 is sent first. An ERROR reply stops the load before any LUT command is
-                // sent.
+                // sent, and polling resumes.
                 stemp = ProcCMD("MCH=1");
                 if (stemp.Substring(0, 5) == "ERROR")
                 {
                     System.Windows.MessageBox.Show("unable to issue set command");
+                    timer.Interval = 1000;
+                    timer.Start();
                     return;
                 }
                 stemp = ProcCMD("?SPF");
@@ -784,6 +786,7 @@ namespace StyleWindow
             }
             catch (Exception)
             {
+                if (_serialPortUPG != null) { _serialPortUPG.Close(); }
                 Progress.Text = "\tUnable to build connection. Current Com port is already open.";
             }
         }
@@ -834,6 +837,7 @@ namespace StyleWindow
             }
             catch (Exception)
             {
+                if (_serialPortUPG != null) { _serialPortUPG.Close(); }
                 Progress.Text = "\tError happened during firmware upgrade.";
             }
         }
@@ -853,6 +857,7 @@ namespace StyleWindow
             }
             catch (Exception)
             {
+                if (_serialPortUPG != null) { _serialPortUPG.Close(); }
                 Progress.Text = "\tError happened.";
             }
         }
@@ -871,6 +876,7 @@ namespace StyleWindow
             }
             catch (Exception)
             {
+                if (_serialPortUPG != null) { _serialPortUPG.Close(); }
                 Progress.Text = "\tError happened.";
             }
         }

@@ -731,12 +731,13 @@ namespace StyleWindow
 
 
         /// <summary>
-        /// Input comes from ProcCMD, so an error reply is already reduced to "ERROR". The NO check
-        /// covers six-character replies that begin with NO.
+        /// Input comes from ProcCMD, so an error reply is already reduced to "ERROR". BUSY and a
+        /// failed exchange's PRCERR carry no value either and count as errors. The NO check covers
+        /// six-character replies that begin with NO.
         /// </summary>
         private bool isError(string s)
         {
-            if (s.Substring(0, 5) == "ERROR" || s.Substring(0, 2) == "NO")
+            if (s == "BUSY" || s == "PRCERR" || s.Substring(0, 5) == "ERROR" || s.Substring(0, 2) == "NO")
             {
                 return true;
             }

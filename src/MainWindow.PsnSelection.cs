@@ -16,7 +16,7 @@ namespace StyleWindow
     public partial class MainWindow : Window
     {
         private static System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-        private async void Timer_Tick(object sender, EventArgs e)
+        private async void Select_PSN(object sender, EventArgs e)
         {
             try
             {

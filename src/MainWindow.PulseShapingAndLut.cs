@@ -1369,9 +1369,9 @@ namespace StyleWindow
                     update_Act_Values();
                     ReadLUT();
 
-                    // Timer_Tick is the second half of the choice: PSN=, the Act and Set values,
+                    // Select_PSN is the second half of the choice: PSN=, the Act and Set values,
                     // and the table unlocked, or the 'Selection failed' message on BUSY.
-                    Timer_Tick(this, EventArgs.Empty);
+                    Select_PSN(this, EventArgs.Empty);
                 }
 
                 timer.Interval = 1000;

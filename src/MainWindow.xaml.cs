@@ -24,7 +24,7 @@ namespace StyleWindow
         /// <summary>
         /// Set on the first ProcCMD failure, and suppresses any further error boxes from it.
         /// </summary>
-        private bool is_com_err_msg_dipslay;
+        private bool is_com_err_msg_display;
 
         public const string version = "Version 11.05.2020 NF4.5 CID: 300001";
 
@@ -527,7 +527,7 @@ namespace StyleWindow
                     if (_serialPort.IsOpen)
                     {
                         isOpen = 1;
-                        is_com_err_msg_dipslay = false;
+                        is_com_err_msg_display = false;
                         status = initial_state;
                         Indicator_name.Content = "Connected: " + CB.SelectedItem.ToString();
                         Indicator_pic.Background = Brushes.LightGreen;
@@ -559,7 +559,7 @@ namespace StyleWindow
         /// </summary>
         private string ProcCMD(string cmd)
         {
-            string RES;
+            string reply;
             try
             {
                 // Both buffers are flushed first so the line read back answers this command, not a
@@ -572,30 +572,30 @@ namespace StyleWindow
                 // Throws TimeoutException after the 2000 ms ReadTimeout set in openPort. That, a
                 // closed port, or a reply too short for the Substring calls below all end in
                 // PRCERR.
-                RES = _serialPort.ReadLine().ToString();
+                reply = _serialPort.ReadLine().ToString();
 
-                if (RES.Substring(0, 4) == "BUSY")
+                if (reply.Substring(0, 4) == "BUSY")
                 {
-                    RES = "BUSY";
+                    reply = "BUSY";
                 }
-                else if (RES.Substring(0, 5) == "ERROR")
+                else if (reply.Substring(0, 5) == "ERROR")
                 {
-                    RES = "ERROR";
+                    reply = "ERROR";
                 }
                 else
                 {
-                    RES=RES.Substring(0, 6);
+                    reply=reply.Substring(0, 6);
                 }
 
             }
             catch
             {
-                RES = "PRCERR";
+                reply = "PRCERR";
                 // The flag is never cleared here, so only the first communication error shows a
                 // box. The timer is stopped before the modal box, because its message loop would
                 // otherwise keep delivering ticks that send more commands.
-                if (!is_com_err_msg_dipslay) {
-                    is_com_err_msg_dipslay = true;
+                if (!is_com_err_msg_display) {
+                    is_com_err_msg_display = true;
                     timer.Stop();
                     System.Windows.MessageBox.Show("Communication error while processing command " + cmd + ". Please check RS232 cable connection. Try to disconnect and connect again after error is cleared.");   
                 }
@@ -603,14 +603,14 @@ namespace StyleWindow
 
 
 
-            return RES;
+            return reply;
         }
 
 
         private void AlarmCheck()
         {
             int sta = 999999;
-            int tempp=0;
+            int second_sta=0;
 
             try
             {
@@ -641,13 +641,13 @@ namespace StyleWindow
                     else
                     {
                         // A non-zero state must be read twice in a row before the panel locks. If
-                        // the second read fails to parse, tempp stays 0, so the panel never locks
-                        // on it.
+                        // the second read fails to parse, second_sta stays 0, so the panel never
+                        // locks on it.
                         int tempo = sta;
 
-                        int.TryParse(ProcCMD("?STA"), out tempp);
+                        int.TryParse(ProcCMD("?STA"), out second_sta);
 
-                        if (tempo == tempp)
+                        if (tempo == second_sta)
                         {
                             Display.Background = Brushes.Pink;
                             Reset.IsEnabled = true;

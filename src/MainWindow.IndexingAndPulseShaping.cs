@@ -55,21 +55,21 @@ namespace StyleWindow {
             try {
                 
                 
-                Settings.Default.Cmd_Enabled = System.Convert.ToBoolean(cmd_enabled.Text.ToString());
+                Settings.Default.Cmd_Enabled = System.Convert.ToBoolean(cmd_enabled.Text);
                 
                 
-                Settings.Default.Password_Disabled = System.Convert.ToBoolean(disable_password.Text.ToString());
+                Settings.Default.Password_Disabled = System.Convert.ToBoolean(disable_password.Text);
                 
                 
-                Settings.Default.Password = Password.Text.ToString();
+                Settings.Default.Password = Password.Text;
                 
                 
-                Settings.Default.dis_CID = System.Convert.ToBoolean(disable_CID.Text.ToString());
+                Settings.Default.dis_CID = System.Convert.ToBoolean(disable_CID.Text);
 
-                Settings.Default.PRF_DT = (PRF_delay_t.Text.ToString());
+                Settings.Default.PRF_DT = PRF_delay_t.Text;
                 
                 
-                Settings.Default.isShowSMR = System.Convert.ToBoolean(SMR_display.Text.ToString());
+                Settings.Default.isShowSMR = System.Convert.ToBoolean(SMR_display.Text);
          
                 Settings.Default.Save();
                 
@@ -131,7 +131,7 @@ namespace StyleWindow {
                     timer.Stop();
                     
                     
-                    stemp = ProcCMD("MTI=" + MTI.Text.ToString());
+                    stemp = ProcCMD("MTI=" + MTI.Text);
                     
                     
                     timer.Interval = 1000;
@@ -159,7 +159,7 @@ namespace StyleWindow {
                     timer.Stop();
                     
                     
-                    stemp = ProcCMD("MSN=" + MSN.Text.ToString());
+                    stemp = ProcCMD("MSN=" + MSN.Text);
                     
                     
                     timer.Interval = 1000;
@@ -187,7 +187,7 @@ namespace StyleWindow {
                     timer.Stop();
                     
                     
-                    stemp = ProcCMD("ATI=" + ATI.Text.ToString());
+                    stemp = ProcCMD("ATI=" + ATI.Text);
                     
                     
                     timer.Interval = 1000;
@@ -215,7 +215,7 @@ namespace StyleWindow {
                     timer.Stop();
                     
                     
-                    stemp = ProcCMD("ASN=" + ASN.Text.ToString());
+                    stemp = ProcCMD("ASN=" + ASN.Text);
                     
                     
                     timer.Interval = 1000;
@@ -240,7 +240,7 @@ namespace StyleWindow {
                 try {
                     
                     
-                    if (Decrypt_test.Text.ToString() != "BelriLor")
+                    if (Decrypt_test.Text != "BelriLor")
                     {
                         return;
                     }
@@ -286,7 +286,7 @@ namespace StyleWindow {
                                         using (var sw = new System.IO.StreamWriter(sSavePath, true))
                                         {
                                             
-                                            s = DecryptBase64(sLine.ToString().Substring(2));
+                                            s = DecryptBase64(sLine.Substring(2));
                                             
                                             sw.Write("<<" + s + "\r\n");
                                         }
@@ -344,7 +344,7 @@ namespace StyleWindow {
                 }
                 
                 
-                RES.Text = _serialPort.ReadLine().ToString();
+                RES.Text = _serialPort.ReadLine();
                 
                 
                 updateAll();
@@ -389,7 +389,7 @@ namespace StyleWindow {
                 }
                 
                 
-                RES.Text = _serialPort.ReadLine().ToString();
+                RES.Text = _serialPort.ReadLine();
                 
                 
                 updateAll();
@@ -434,7 +434,7 @@ namespace StyleWindow {
                 }
                 
                 
-                RES.Text = _serialPort.ReadLine().ToString();
+                RES.Text = _serialPort.ReadLine();
                 
                 
                 updateAll();
@@ -479,7 +479,7 @@ namespace StyleWindow {
                 }
                 
                 
-                RES.Text = _serialPort.ReadLine().ToString();
+                RES.Text = _serialPort.ReadLine();
                 
                 
                 updateAll();
@@ -524,7 +524,7 @@ namespace StyleWindow {
                 }
                 
                 
-                RES.Text = _serialPort.ReadLine().ToString();
+                RES.Text = _serialPort.ReadLine();
                 
                 
                 updateAll();
@@ -569,7 +569,7 @@ namespace StyleWindow {
                 }
                 
                 
-                RES.Text = _serialPort.ReadLine().ToString();
+                RES.Text = _serialPort.ReadLine();
                 
                 
                 updateAll();
@@ -616,7 +616,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -639,7 +639,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -662,7 +662,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -685,7 +685,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -708,7 +708,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -731,7 +731,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -754,7 +754,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -777,7 +777,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -800,7 +800,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -823,7 +823,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -846,7 +846,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -869,7 +869,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -892,7 +892,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -915,7 +915,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -938,7 +938,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -961,7 +961,7 @@ namespace StyleWindow {
                 }
                 
                 
-                this.stemp = _serialPort.ReadLine().ToString();
+                this.stemp = _serialPort.ReadLine();
                 
                 
                 updateAll();
@@ -1008,7 +1008,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK0_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK0_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1031,7 +1031,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK1_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK1_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1054,7 +1054,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK2_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK2_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1077,7 +1077,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK3_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK3_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1100,7 +1100,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK4_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK4_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1123,7 +1123,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK5_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK5_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1146,7 +1146,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK6_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK6_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1169,7 +1169,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK7_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK7_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1192,7 +1192,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK8_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK8_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1215,7 +1215,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DK9_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DK9_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1238,7 +1238,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DKA_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DKA_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1261,7 +1261,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DKB_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DKB_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1284,7 +1284,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DKC_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DKC_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1307,7 +1307,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DKD_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DKD_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1330,7 +1330,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DKE_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DKE_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 _serialPort.DiscardOutBuffer();
@@ -1353,7 +1353,7 @@ namespace StyleWindow {
                 }
                 
                 
-                DKF_2.Text = _serialPort.ReadLine().ToString().Substring(3, 3);
+                DKF_2.Text = _serialPort.ReadLine().Substring(3, 3);
                 
                 
                 timer.Interval = 1000;
@@ -1383,7 +1383,7 @@ namespace StyleWindow {
                     int code;
                     
                     
-                    if ((int.TryParse(DK0.Text.ToString(), out code) 
+                    if ((int.TryParse(DK0.Text, out code) 
                                 && ((code >= 30) 
                                 && (code <= 255))))
                     {
@@ -1443,7 +1443,7 @@ namespace StyleWindow {
                 int code;
                 
                 
-                if ((int.TryParse(DK0_2.Text.ToString(), out code) 
+                if ((int.TryParse(DK0_2.Text, out code) 
                             && ((code >= 30) 
                             && (code < 255))))
                 {
@@ -1504,7 +1504,7 @@ namespace StyleWindow {
                 int code;
                 
                 
-                if ((int.TryParse(DK0_2.Text.ToString(), out code) 
+                if ((int.TryParse(DK0_2.Text, out code) 
                             && ((code > 30) 
                             && (code <= 255))))
                 {
@@ -1562,7 +1562,7 @@ namespace StyleWindow {
                     int code;
                     
                     
-                    if ((int.TryParse(DK1.Text.ToString(), out code) 
+                    if ((int.TryParse(DK1.Text, out code) 
                                 && ((code >= 50) 
                                 && (code <= 255))))
                     {
@@ -1618,7 +1618,7 @@ namespace StyleWindow {
                 int code;
                 
                 
-                if ((int.TryParse(DK1_2.Text.ToString(), out code) 
+                if ((int.TryParse(DK1_2.Text, out code) 
                             && ((code >= 50) 
                             && (code < 255))))
                 {
@@ -1679,7 +1679,7 @@ namespace StyleWindow {
                 int code;
                 
                 
-                if ((int.TryParse(DK1_2.Text.ToString(), out code) 
+                if ((int.TryParse(DK1_2.Text, out code) 
                             && ((code > 50) 
                             && (code <= 255))))
                 {
@@ -1737,7 +1737,7 @@ namespace StyleWindow {
                     int code;
                     
                     
-                    if ((int.TryParse(DK2.Text.ToString(), out code) 
+                    if ((int.TryParse(DK2.Text, out code) 
                                 && ((code >= 50) 
                                 && (code <= 255))))
                     {
@@ -1793,7 +1793,7 @@ namespace StyleWindow {
                 int code;
                 
                 
-                if ((int.TryParse(DK2_2.Text.ToString(), out code) 
+                if ((int.TryParse(DK2_2.Text, out code) 
                             && ((code >= 50) 
                             && (code < 255))))
                 {
@@ -1854,7 +1854,7 @@ namespace StyleWindow {
                 int code;
                 
                 
-                if ((int.TryParse(DK2_2.Text.ToString(), out code) 
+                if ((int.TryParse(DK2_2.Text, out code) 
                             && ((code > 50) 
                             && (code <= 255))))
                 {
@@ -1912,7 +1912,7 @@ namespace StyleWindow {
                     int code;
                     
                     
-                    if ((int.TryParse(DK3.Text.ToString(), out code) 
+                    if ((int.TryParse(DK3.Text, out code) 
                                 && ((code >= 60) 
                                 && (code <= 255))))
                     {
@@ -1968,7 +1968,7 @@ namespace StyleWindow {
                 int code;
                 
                 
-                if ((int.TryParse(DK3_2.Text.ToString(), out code) 
+                if ((int.TryParse(DK3_2.Text, out code) 
                             && ((code >= 60) 
                             && (code < 255))))
                 {

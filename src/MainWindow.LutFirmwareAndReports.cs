@@ -448,7 +448,7 @@ namespace StyleWindow
                 try
                 {
                     timer.Stop();
-                    stemp = EST_PRF.Text.ToString();
+                    stemp = EST_PRF.Text;
                     // The PRF text is padded to six digits and then cut to its first five, and the
                     // PSN index is appended as the sixth digit. For example, "1234" with index 2
                     // becomes "SID=001232". Text longer than six digits keeps only its first five.
@@ -659,7 +659,7 @@ namespace StyleWindow
                 try
                 {
                     timer.Stop();
-                    RES.Text = ProcCMD(CMD.Text.ToString());
+                    RES.Text = ProcCMD(CMD.Text);
                     CMD.SelectAll();
                     timer.Interval = 1000;
                     timer.Start();
@@ -723,7 +723,7 @@ namespace StyleWindow
                         // Only the first three characters are compared, upper-cased, so "psn=3"
                         // matches an entry "PSN". Input shorter than three characters throws here
                         // and shows the CMD2 error.
-                        if (CMD_2.Text.ToString().Substring(0, 3).ToUpper() == blocklist[i])
+                        if (CMD_2.Text.Substring(0, 3).ToUpper() == blocklist[i])
                         {
                             System.Windows.MessageBox.Show("This command is not allowed to set.");
                             CMD_2.SelectAll();
@@ -732,7 +732,7 @@ namespace StyleWindow
                             return;
                         }
                     }
-                    RET_2.Text = ProcCMD(CMD_2.Text.ToString());
+                    RET_2.Text = ProcCMD(CMD_2.Text);
                     CMD_2.SelectAll();
                     timer.Interval = 1000;
                     timer.Start();
@@ -775,13 +775,13 @@ namespace StyleWindow
                 _serialPortUPG.DiscardOutBuffer();
                 _serialPortUPG.DiscardInBuffer();
                 _serialPortUPG.Write("?OKK" + "\r\n");
-                string temp = "Version: " + _serialPortUPG.ReadLine().ToString();
+                string temp = "Version: " + _serialPortUPG.ReadLine();
                 _serialPortUPG.DiscardOutBuffer();
                 _serialPortUPG.DiscardInBuffer();
                 _serialPortUPG.Write("UPD=1" + "\r\n");
                 // The ?OKK reply is shown as the version, followed by the reply to UPD=1. The port
                 // is closed afterwards so the regular connection can use it.
-                Progress.Text = temp + "Sent: UPD=1\r\n" + "Return: " + _serialPortUPG.ReadLine().ToString();
+                Progress.Text = temp + "Sent: UPD=1\r\n" + "Return: " + _serialPortUPG.ReadLine();
                 _serialPortUPG.Close();
             }
             catch (Exception)
@@ -818,7 +818,7 @@ namespace StyleWindow
             try
             {
                 openPortUPG(CB.SelectedItem.ToString());
-                long length = new System.IO.FileInfo(Image.Text.ToString()).Length;
+                long length = new System.IO.FileInfo(Image.Text).Length;
                 // The file length is offset by 2147483648 before it is sent, so a 65536-byte image
                 // goes out as UPD=2147549184. A long is used because the sum does not fit in an
                 // int.
@@ -827,7 +827,7 @@ namespace StyleWindow
                 _serialPortUPG.DiscardOutBuffer();
                 _serialPortUPG.DiscardInBuffer();
                 _serialPortUPG.Write("UPD=" + length_s + "\r\n");
-                Progress.Text = _serialPortUPG.ReadLine().ToString();
+                Progress.Text = _serialPortUPG.ReadLine();
                 // Unlike the other upgrade buttons, the port is left open here. status, upg_flag
                 // and the 3000 ms interval are set before the timer restarts.
                 status = 100;
@@ -852,7 +852,7 @@ namespace StyleWindow
                 // UPD=2 is sent on the upgrade port and its single reply line is shown. The port
                 // is then closed.
                 _serialPortUPG.Write("UPD=2" + "\r\n");
-                Progress.Text = _serialPortUPG.ReadLine().ToString();
+                Progress.Text = _serialPortUPG.ReadLine();
                 _serialPortUPG.Close();
             }
             catch (Exception)
@@ -871,7 +871,7 @@ namespace StyleWindow
                 _serialPortUPG.DiscardInBuffer();
                 // UPD=3 is sent the same way as the full erase.
                 _serialPortUPG.Write("UPD=3" + "\r\n");
-                Progress.Text = _serialPortUPG.ReadLine().ToString();
+                Progress.Text = _serialPortUPG.ReadLine();
                 _serialPortUPG.Close();
             }
             catch (Exception)

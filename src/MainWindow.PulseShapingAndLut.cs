@@ -36,7 +36,7 @@ namespace StyleWindow
                 DK3_up.IsEnabled = false;
                 DK3_down.IsEnabled = false;
                 int i = 0;
-                if (int.TryParse(DK3_2.Text.ToString(), out i) && i > 60 && i <= 255)
+                if (int.TryParse(DK3_2.Text, out i) && i > 60 && i <= 255)
                 {
                     // A null IsChecked, which only a three-state box can give, throws on this cast
                     // and ends in the catch below.
@@ -90,7 +90,7 @@ namespace StyleWindow
 
 
                     int i = 0;
-                    if (int.TryParse(DK4.Text.ToString(), out i) && i >= 60 && i <= 255)
+                    if (int.TryParse(DK4.Text, out i) && i >= 60 && i <= 255)
                     {
                         if ((bool)IsToMainboard.IsChecked)
                         {
@@ -136,7 +136,7 @@ namespace StyleWindow
                 DK4_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK4_2.Text.ToString(), out i) && i >= 60 && i < 255)
+                if (int.TryParse(DK4_2.Text, out i) && i >= 60 && i < 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -180,7 +180,7 @@ namespace StyleWindow
                 DK4_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK4_2.Text.ToString(), out i) && i > 60 && i <= 255)
+                if (int.TryParse(DK4_2.Text, out i) && i > 60 && i <= 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -235,7 +235,7 @@ namespace StyleWindow
 
 
                     int i = 0;
-                    if (int.TryParse(DK5.Text.ToString(), out i) && i >= 80 && i <= 255)
+                    if (int.TryParse(DK5.Text, out i) && i >= 80 && i <= 255)
                     {
                         if ((bool)IsToMainboard.IsChecked)
                         {
@@ -277,7 +277,7 @@ namespace StyleWindow
                 DK5_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK5_2.Text.ToString(), out i) && i >= 80 && i < 255)
+                if (int.TryParse(DK5_2.Text, out i) && i >= 80 && i < 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -321,7 +321,7 @@ namespace StyleWindow
                 DK5_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK5_2.Text.ToString(), out i) && i > 80 && i <= 255)
+                if (int.TryParse(DK5_2.Text, out i) && i > 80 && i <= 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -367,7 +367,7 @@ namespace StyleWindow
 
 
                     int i = 0;
-                    if (int.TryParse(DK6.Text.ToString(), out i) && i >= 90 && i <= 255)
+                    if (int.TryParse(DK6.Text, out i) && i >= 90 && i <= 255)
                     {
                         if ((bool)IsToMainboard.IsChecked)
                         {
@@ -406,7 +406,7 @@ namespace StyleWindow
                 DK6_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK6_2.Text.ToString(), out i) && i >= 90 && i < 255)
+                if (int.TryParse(DK6_2.Text, out i) && i >= 90 && i < 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -450,7 +450,7 @@ namespace StyleWindow
                 DK6_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK6_2.Text.ToString(), out i) && i > 90 && i <= 255)
+                if (int.TryParse(DK6_2.Text, out i) && i > 90 && i <= 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -496,7 +496,7 @@ namespace StyleWindow
 
 
                     int i = 0;
-                    if (int.TryParse(DK7.Text.ToString(), out i) && i >= 100 && i <= 255)
+                    if (int.TryParse(DK7.Text, out i) && i >= 100 && i <= 255)
                     {
                         if ((bool)IsToMainboard.IsChecked)
                         {
@@ -535,7 +535,7 @@ namespace StyleWindow
                 DK7_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK7_2.Text.ToString(), out i) && i >= 100 && i < 255)
+                if (int.TryParse(DK7_2.Text, out i) && i >= 100 && i < 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -576,7 +576,7 @@ namespace StyleWindow
                 DK7_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK7_2.Text.ToString(), out i) && i > 100 && i <= 255)
+                if (int.TryParse(DK7_2.Text, out i) && i > 100 && i <= 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -625,7 +625,7 @@ namespace StyleWindow
 
 
                     int i = 0;
-                    if (int.TryParse(DK8.Text.ToString(), out i) && i >= 100 && i <= 255)
+                    if (int.TryParse(DK8.Text, out i) && i >= 100 && i <= 255)
                     {
                         if ((bool)IsToMainboard.IsChecked)
                         {
@@ -664,7 +664,7 @@ namespace StyleWindow
                 DK8_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK8_2.Text.ToString(), out i) && i >= 100 && i < 255)
+                if (int.TryParse(DK8_2.Text, out i) && i >= 100 && i < 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -705,7 +705,7 @@ namespace StyleWindow
                 DK8_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK8_2.Text.ToString(), out i) && i > 100 && i <= 255)
+                if (int.TryParse(DK8_2.Text, out i) && i > 100 && i <= 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -755,7 +755,7 @@ namespace StyleWindow
 
 
                     int i = 0;
-                    if (int.TryParse(DK9.Text.ToString(), out i) && i >= 0 && i <= 255)
+                    if (int.TryParse(DK9.Text, out i) && i >= 0 && i <= 255)
                     {
                         if ((bool)IsToMainboard.IsChecked)
                         {
@@ -794,7 +794,7 @@ namespace StyleWindow
                 DK9_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK9_2.Text.ToString(), out i) && i >= 0 && i < 255)
+                if (int.TryParse(DK9_2.Text, out i) && i >= 0 && i < 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -838,7 +838,7 @@ namespace StyleWindow
                 DK9_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(DK9_2.Text.ToString(), out i) && i > 0 && i <= 255)
+                if (int.TryParse(DK9_2.Text, out i) && i > 0 && i <= 255)
                 {
                     if ((bool)IsToMainboard.IsChecked)
                     {
@@ -889,7 +889,7 @@ namespace StyleWindow
                 T1S_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(T1S.Text.ToString(), out i))
+                if (int.TryParse(T1S.Text, out i))
                 {
                     RES.Text = ProcCMD("T1S=" + (i + 1).ToString());
                 }
@@ -924,7 +924,7 @@ namespace StyleWindow
                 T1S_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(T1S.Text.ToString(), out i))
+                if (int.TryParse(T1S.Text, out i))
                 {
                     RES.Text = ProcCMD("T1S=" + (i - 1).ToString());
                 }
@@ -959,7 +959,7 @@ namespace StyleWindow
                 T2S_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(T2S.Text.ToString(), out i))
+                if (int.TryParse(T2S.Text, out i))
                 {
                     RES.Text = ProcCMD("T2S=" + (i + 1).ToString());
                 }
@@ -994,7 +994,7 @@ namespace StyleWindow
                 T2S_down.IsEnabled = false;
 
                 int i = 0;
-                if (int.TryParse(T2S.Text.ToString(), out i))
+                if (int.TryParse(T2S.Text, out i))
                 {
                     RES.Text = ProcCMD("T2S=" + (i - 1).ToString());
                 }
@@ -1075,7 +1075,7 @@ namespace StyleWindow
 
                     // The typed text is sent unchanged after "SPF=", without any range or number
                     // check.
-                    stemp = ProcCMD("SPF=" + PRF_to_LUT.Text.ToString());
+                    stemp = ProcCMD("SPF=" + PRF_to_LUT.Text);
                     if (stemp.Substring(0, 5) == "ERROR")
                     {
 
@@ -1166,7 +1166,7 @@ namespace StyleWindow
 
                 // A slot showing "000000" is rejected as an invalid choice, and no command is sent
                 // for it.
-                if (Sel_PRF_CB.Text.ToString() == "000000")
+                if (Sel_PRF_CB.Text == "000000")
                 {
 
                     MessageBox.Show("Invalid item in PRF CB returns");
@@ -1174,7 +1174,7 @@ namespace StyleWindow
                 else
                 {
                     int i = 0;
-                    if (int.TryParse(Sel_PRF_CB.Text.ToString(), out i))
+                    if (int.TryParse(Sel_PRF_CB.Text, out i))
                     {
                         stemp = ProcCMD("PRF=" + i.ToString());
 
@@ -1194,7 +1194,7 @@ namespace StyleWindow
                             int j = 0;
                             // PRF_delay_t is read as whole seconds, so 5 waits 5000 ms. Text that
                             // does not parse falls back to 3 seconds.
-                            if (int.TryParse(PRF_delay_t.Text.ToString(), out j))
+                            if (int.TryParse(PRF_delay_t.Text, out j))
                             {
 
                                 await Task.Delay(j * 1000);
@@ -1342,7 +1342,7 @@ namespace StyleWindow
                     stemp = ProcCMD("CPN=" + (Sel_PSN_CB.SelectedIndex + 1));
 
                     int j = 0;
-                    if (int.TryParse(PRF_delay_t.Text.ToString(), out j))
+                    if (int.TryParse(PRF_delay_t.Text, out j))
                     {
 
                         // The same delay rule as for the rate applies: whole seconds from
@@ -1708,7 +1708,7 @@ namespace StyleWindow
                 {
                     timer.Stop();
 
-                    stemp = ProcCMD("ID1=" + Set_1.Text.ToString());
+                    stemp = ProcCMD("ID1=" + Set_1.Text);
                     if (stemp.Substring(0, 5) == "ERROR")
                     {
 
@@ -1740,7 +1740,7 @@ namespace StyleWindow
                 {
                     timer.Stop();
 
-                    stemp = ProcCMD("ID2=" + Set_2.Text.ToString());
+                    stemp = ProcCMD("ID2=" + Set_2.Text);
                     if (stemp.Substring(0, 5) == "ERROR")
                     {
 
@@ -1769,7 +1769,7 @@ namespace StyleWindow
                 {
                     timer.Stop();
 
-                    stemp = ProcCMD("ID3=" + Set_3.Text.ToString());
+                    stemp = ProcCMD("ID3=" + Set_3.Text);
                     if (stemp.Substring(0, 5) == "ERROR")
                     {
 
@@ -1798,7 +1798,7 @@ namespace StyleWindow
                 {
                     timer.Stop();
 
-                    stemp = ProcCMD("MCP=" + Set_4.Text.ToString());
+                    stemp = ProcCMD("MCP=" + Set_4.Text);
                     if (stemp.Substring(0, 5) == "ERROR")
                     {
 

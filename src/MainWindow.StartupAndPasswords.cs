@@ -119,7 +119,7 @@ namespace StyleWindow
         private void TC_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             //bypass pw request when "Disable Password" checkbox in "Control Panel" is checked
-            if (disable_password.Text.ToString() == "True")
+            if (disable_password.Text == "True")
             {
                 // The password boxes are cleared here too, so text typed before protection was
                 // switched off does not stay in a hidden box.
@@ -184,7 +184,7 @@ namespace StyleWindow
                 // This compares against whatever the Password text box holds at the moment, not
                 // against Settings directly. Editing that box changes what unlocks Advanced even
                 // before the settings are saved.
-                if (string.Equals(Advanced_pw.Password, Password.Text.ToString()))
+                if (string.Equals(Advanced_pw.Password, Password.Text))
                 {
                     Advanced_Cover.Visibility = Visibility.Hidden;
                     Advanced_pw_hint.Visibility = Visibility.Hidden;
@@ -208,7 +208,7 @@ namespace StyleWindow
         {
             try
             {
-                if (string.Equals(Current_pw.Text, Password.Text.ToString()) && !string.IsNullOrEmpty(New_pw.Text))
+                if (string.Equals(Current_pw.Text, Password.Text) && !string.IsNullOrEmpty(New_pw.Text))
                 {
                     Password.Text = New_pw.Text;
                     Settings.Default.Password = New_pw.Text;

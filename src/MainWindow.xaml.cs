@@ -99,7 +99,7 @@ namespace StyleWindow
                 {
 
                     case initial_state:
-                        timer.Interval = (int)(2000);
+                        timer.Interval = 2000;
 
                         stemp=ProcCMD("MCH=1");
 
@@ -110,7 +110,7 @@ namespace StyleWindow
 
                                 if (stemp == "REMOTE" || stemp == "000001") {
 
-                                    if (disable_CID.Text.ToString() == "True") {
+                                    if (disable_CID.Text == "True") {
                                         status = operating_state;
                                         updateAll();
                                         Enable_all();
@@ -154,7 +154,7 @@ namespace StyleWindow
 
                         // interval.Text is in whole seconds: it starts at update_speed and slValue
                         // sets it.
-                        timer.Interval = (int)(1000 * int.Parse(interval.Text));
+                        timer.Interval = 1000 * int.Parse(interval.Text);
                         normal_msg = "";
                         
                         ADCCheck();   //update 1
@@ -193,7 +193,7 @@ namespace StyleWindow
 
                     case 2:      
 
-                        timer.Interval = (int)(1000);
+                        timer.Interval = 1000;
 
                         warmup_count -= 1;
 
@@ -254,7 +254,7 @@ namespace StyleWindow
                     case 3:
 
 
-                        timer.Interval = (int)(1000);
+                        timer.Interval = 1000;
 
                         // ADC=0 goes out only on the tick where shutdown_cnt is 1. It is written
                         // directly, so no reply is awaited; that reply is dropped by the next
@@ -286,7 +286,7 @@ namespace StyleWindow
 
                     case 4:
 
-                        timer.Interval = (int)(1000);
+                        timer.Interval = 1000;
 
                         stemp = ProcCMD("?SLP");
 
@@ -306,7 +306,7 @@ namespace StyleWindow
 
                     case 5:
 
-                        timer.Interval = (int)(1000);
+                        timer.Interval = 1000;
 
                         // Ten one-second ticks. indexing_time_cnt 3 shows 7s, and reaching 10
                         // returns to operating.
@@ -328,7 +328,7 @@ namespace StyleWindow
                         if (upg_flag == 1) {
                             upg_flag = 0;
                             
-                            using (FileStream sr = File.OpenRead(Image.Text.ToString()))
+                            using (FileStream sr = File.OpenRead(Image.Text))
                             {
                                 BinaryReader br = new BinaryReader(sr);
 
@@ -350,7 +350,7 @@ namespace StyleWindow
                             {
                                 // Only the first nine characters are compared. A shorter reply, or
                                 // none within the 2000 ms ReadTimeout, becomes CONN LOST.
-                                stemp = _serialPortUPG.ReadLine().ToString().Substring(0, 9);
+                                stemp = _serialPortUPG.ReadLine().Substring(0, 9);
                             }
                             catch
                             {
@@ -572,7 +572,7 @@ namespace StyleWindow
                 // Throws TimeoutException after the 2000 ms ReadTimeout set in openPort. That, a
                 // closed port, or a reply too short for the Substring calls below all end in
                 // PRCERR.
-                reply = _serialPort.ReadLine().ToString();
+                reply = _serialPort.ReadLine();
 
                 if (reply.Substring(0, 4) == "BUSY")
                 {
@@ -1098,7 +1098,7 @@ namespace StyleWindow
                     timer.Stop();
 
                     int i = 0;
-                    if (int.TryParse(PRF.Text.ToString(), out i))
+                    if (int.TryParse(PRF.Text, out i))
                     {
                         int present = 0;
                         int.TryParse(ProcCMD("?CPF"), out present);
@@ -1161,7 +1161,7 @@ namespace StyleWindow
                 try
                 {
                     timer.Stop();
-                    RES.Text = ProcCMD("MCS=" + MCS.Text.ToString());
+                    RES.Text = ProcCMD("MCS=" + MCS.Text);
                     timer.Interval = 1000;
                     timer.Start();
                 }
@@ -1212,7 +1212,7 @@ namespace StyleWindow
                 {
                     timer.Stop();
 
-                    if (int.TryParse(PSN.Text.ToString(), out psn_num))
+                    if (int.TryParse(PSN.Text, out psn_num))
                     {
                         stemp = ProcCMD("PSN=" + psn_num.ToString());
                         if (stemp == "BUSY")

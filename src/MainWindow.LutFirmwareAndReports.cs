@@ -77,38 +77,28 @@ namespace StyleWindow
                                  //1 prf can contain 10 psn,  but each psn takes 4 data: we use 4 of the data or discard 11th and 12th
 
                 // read 4 data and save in 4 register
-                stemp = th.ToString();
                 // Entry addresses are always three digits, for example 4 becomes "004" and is sent
                 // as LUT=700004. The highest address, 11 * 44 + 43 = 527, still fits in three
                 // digits.
-                stemp = stemp.PadLeft(3, '0');
-                stemp = ProcCMD("LUT=700" + stemp);
+                stemp = ProcCMD("LUT=700" + th.ToString().PadLeft(3, '0'));
                 int temp1; int.TryParse(stemp, out temp1);
                 // A reply that does not parse leaves temp1 at 0 and is sent back as "00000".
                 // Padding keeps every value at five digits, for example 123 becomes "00123" and is
                 // sent as LUT=900123.
                 string g0 = temp1.ToString().PadLeft(5, '0');
-                stemp = (th + 1).ToString();
-                stemp = stemp.PadLeft(3, '0');
-                stemp = ProcCMD("LUT=700" + stemp);
+                stemp = ProcCMD("LUT=700" + (th + 1).ToString().PadLeft(3, '0'));
                 int.TryParse(stemp, out temp1);
                 string g1 = temp1.ToString().PadLeft(5, '0');
-                stemp = (th + 2).ToString();
-                stemp = stemp.PadLeft(3, '0');
-                stemp = ProcCMD("LUT=700" + stemp);
+                stemp = ProcCMD("LUT=700" + (th + 2).ToString().PadLeft(3, '0'));
                 int.TryParse(stemp, out temp1);
                 string g2 = temp1.ToString().PadLeft(5, '0');
-                stemp = (th + 3).ToString();
-                stemp = stemp.PadLeft(3, '0');
-                stemp = ProcCMD("LUT=700" + stemp);
+                stemp = ProcCMD("LUT=700" + (th + 3).ToString().PadLeft(3, '0'));
                 int.TryParse(stemp, out temp1);
                 string g3 = temp1.ToString().PadLeft(5, '0');
 
                 // tell system 4 loops to write 
                 // note format: LUT=600+ write address (three digits begin with 0)
-                stemp = (th + 4).ToString();
-                stemp = stemp.PadLeft(3, '0');
-                stemp = ProcCMD("LUT=600" + stemp);
+                stemp = ProcCMD("LUT=600" + (th + 4).ToString().PadLeft(3, '0'));
                 // still in LUT mode: 
                 // just send 36 command (4 for loop * 9 psn ) each time send a five-digit data: 
                 // note format: LUT=9+5 digit
@@ -139,9 +129,7 @@ namespace StyleWindow
                 }
                 ReadLUT();
                 // close all 
-                stemp = th.ToString();
-                stemp = stemp.PadLeft(3, '0');
-                stemp = ProcCMD("LUT=600" + stemp);
+                stemp = ProcCMD("LUT=600" + th.ToString().PadLeft(3, '0'));
 
                 timer.Interval = 1000;
                 timer.Start();
@@ -448,13 +436,11 @@ namespace StyleWindow
                 try
                 {
                     timer.Stop();
-                    stemp = EST_PRF.Text;
                     // The PRF text is padded to six digits and then cut to its first five, and the
                     // PSN index is appended as the sixth digit. For example, "1234" with index 2
                     // becomes "SID=001232". Text longer than six digits keeps only its first five.
                     // When nothing is selected, SelectedIndex is -1 and is appended as "-1".
-                    stemp = stemp.PadLeft(6, '0');
-                    stemp = stemp.Substring(0, 5);
+                    stemp = EST_PRF.Text.PadLeft(6, '0').Substring(0, 5);
                     // Each box shows reply characters 2 to 5. A reply shorter than six characters
                     // throws and lands in the catch.
                     EST_ID1.Text = ProcCMD("SID=" + stemp + EST_PSN_CB.SelectedIndex.ToString()).Substring(2, 4);
@@ -491,9 +477,7 @@ namespace StyleWindow
                     sw.Write(localDate.ToString() + "\r\n");
                     for (int i = 0; i < warmup_t; i++)
                     {
-                        stemp = i.ToString();
-                        stemp = stemp.PadLeft(3, '0');
-                        stemp = ProcCMD("LUT=700" + stemp);
+                        stemp = ProcCMD("LUT=700" + i.ToString().PadLeft(3, '0'));
                         sw.Write(stemp + "\r\n");
                     }
                 }
@@ -535,9 +519,7 @@ namespace StyleWindow
                             //print at index 0, 44, 88,132... once for each prf
                             sw.Write("------------------------------------------\r\n");
                             sw.Write("PRF index " + (i / 44).ToString() + ":         ");
-                            stemp = i.ToString();
-                            stemp = stemp.PadLeft(3, '0');
-                            stemp = ProcCMD("LUT=700" + stemp);
+                            stemp = ProcCMD("LUT=700" + i.ToString().PadLeft(3, '0'));
                             sw.Write(stemp + "0\r\n");
                         }
                         else if (i % 44 != 1 && i % 44 != 2 && i % 44 != 3)
@@ -547,9 +529,7 @@ namespace StyleWindow
                             {
                                 sw.Write("PSN = " + (i % 44 / 4).ToString() + ":\r\n");
                             }
-                            stemp = i.ToString();
-                            stemp = stemp.PadLeft(3, '0');
-                            stemp = ProcCMD("LUT=700" + stemp);
+                            stemp = ProcCMD("LUT=700" + i.ToString().PadLeft(3, '0'));
                             if (i % 4 == 3)
                             {
                                 sw.Write(stemp + "\r\n");
@@ -582,8 +562,7 @@ namespace StyleWindow
             // Get the selected file name and display in a TextBox 
             if (result == true)
             {
-                string filename = dlg.FileName;
-                LUT_link.Text = filename;
+                LUT_link.Text = dlg.FileName;
             }
         }
 
@@ -630,8 +609,7 @@ namespace StyleWindow
                         {
                             if (temp_str.Length == 6)
                             {
-                                temp_str = temp_str.Substring(1, 5);
-                                ProcCMD("LUT=9" + temp_str);
+                                ProcCMD("LUT=9" + temp_str.Substring(1, 5));
                             }
                         }
                         ProcCMD("LUT=999999");
@@ -803,8 +781,7 @@ namespace StyleWindow
                 // Get the selected file name and display in a TextBox 
                 if (result == true)
                 {
-                    string filename = dlg.FileName;
-                    Image.Text = filename;
+                    Image.Text = dlg.FileName;
                 }
             }
             catch (Exception)
@@ -823,10 +800,9 @@ namespace StyleWindow
                 // goes out as UPD=2147549184. A long is used because the sum does not fit in an
                 // int.
                 length += 2147483648;
-                string length_s = length.ToString();
                 _serialPortUPG.DiscardOutBuffer();
                 _serialPortUPG.DiscardInBuffer();
-                _serialPortUPG.Write("UPD=" + length_s + "\r\n");
+                _serialPortUPG.Write("UPD=" + length.ToString() + "\r\n");
                 Progress.Text = _serialPortUPG.ReadLine();
                 // Unlike the other upgrade buttons, the port is left open here. status, upg_flag
                 // and the 3000 ms interval are set before the timer restarts.
@@ -894,8 +870,7 @@ namespace StyleWindow
                 // Get the selected file name and display in a TextBox 
                 if (result == true)
                 {
-                    string filename = dlg.FileName;
-                    Input_format_link.Text = filename;
+                    Input_format_link.Text = dlg.FileName;
                 }
             }
             catch (Exception ex)
@@ -993,8 +968,7 @@ namespace StyleWindow
                 // Get the selected file name and display in a TextBox 
                 if (result == true)
                 {
-                    string filename = dlg.FileName;
-                    Parameter_txt_report_link.Text = filename;
+                    Parameter_txt_report_link.Text = dlg.FileName;
                 }
             }
             catch (Exception ex)

@@ -1627,11 +1627,9 @@ namespace StyleWindow
                 base_addr = base_addr * 44 + 4;
                 for (int i = 0; i < 40; i++)
                 {
-                    stemp = base_addr.ToString();
                     // The address always goes out as three digits after the "700" prefix, so 92 is
                     // sent as "LUT=700092".
-                    stemp = stemp.PadLeft(3, '0');//pad 0 to make it 3 digits.
-                    stemp = ProcCMD("LUT=700" + stemp);
+                    stemp = ProcCMD("LUT=700" + base_addr.ToString().PadLeft(3, '0'));//pad 0 to make it 3 digits.
                     base_addr++;
                     // Entry i goes to row i / 4 + 1 and column i % 4 + 1, and the tenth row is
                     // named X. For example, i = 13 fills DATA42.

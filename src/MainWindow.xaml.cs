@@ -643,11 +643,9 @@ namespace StyleWindow
                         // A non-zero state must be read twice in a row before the panel locks. If
                         // the second read fails to parse, second_sta stays 0, so the panel never
                         // locks on it.
-                        int tempo = sta;
-
                         int.TryParse(ProcCMD("?STA"), out second_sta);
 
-                        if (tempo == second_sta)
+                        if (sta == second_sta)
                         {
                             Display.Background = Brushes.Pink;
                             Reset.IsEnabled = true;

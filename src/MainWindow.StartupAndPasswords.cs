@@ -521,7 +521,7 @@ namespace StyleWindow
         private bool Indexing_Mode_CB_handle = true;
         private bool Sel_PRF_CB_handle = true;
         private bool Sel_PSN_CB_handle = true;
-        private int warmup_count = 480;
+        private int warmup_count = warmup_t;
 
         private string init_msg = "";
         private string prf_msg = "";
